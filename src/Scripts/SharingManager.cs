@@ -19,6 +19,13 @@ public class SharingManager : MonoBehaviour {
 	string username = "fUserName";
 	string pngExtention = ".png";
 	/// <summary>
+	/// Initializes the Facebook SDK, then sets up intial calls.
+	/// </summary>
+	void Awake()
+	{
+		FB.Init(SetInit);
+	}
+	/// <summary>
 	/// Sets the image URL.
 	/// </summary>
 	/// <param name="url">URL.</param>
