@@ -19,7 +19,7 @@ public class SharingManager : MonoBehaviour {
 	string username = "fUserName";
 	string pngExtention = ".png";
 	/// <summary>
-	/// Initializes the Facebook SDK, then sets up intial calls.
+	/// Initializes the Facebook SDK, then sets up the initial calls.
 	/// </summary>
 	void Awake()
 	{
