@@ -42,27 +42,23 @@ public class Scene
 	public void Command(string line)
 	{
 		string[] words = line.Split(new[] { ' ' }, 2);
-		object target = new object[] { sharingManager, webCam }.FirstOrDefault(script => Method(script, words[0]) != null);
-		if (target == null)
+		foreach (object target in new object[] { sharingManager, webCam })
 		{
-			Debug.Log("Unknown command: " + words[0]);
+			MethodInfo method = target.GetType().GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			if (method == null)
+				continue;
+			try
+			{
+				method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { words.Length > 1 ? words[1] : "" });
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.Log(e.InnerException);
+			}
+			webCam.Update();
 			return;
 		}
-		MethodInfo method = Method(target, words[0]);
-		try
-		{
-			method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { words.Length > 1 ? words[1] : "" });
-		}
-		catch (TargetInvocationException e)
-		{
-			Debug.Log(e.InnerException);
-		}
-		webCam.Update();
-	}
-
-	static MethodInfo Method(object script, string name)
-	{
-		return script.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+		Debug.Log("Unknown command: " + words[0]);
 	}
 
 	public static void Main(string[] args)
