@@ -72,7 +72,7 @@ namespace UnityEngine
 		public static string persistentDataPath = Environment.CurrentDirectory;
 	}
 
-	public enum DeviceOrientation { LandscapeLeft, LandscapeRight }
+	public enum DeviceOrientation { Unknown, Portrait, LandscapeLeft, LandscapeRight, FaceUp }
 
 	public static class Input
 	{

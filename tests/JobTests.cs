@@ -160,6 +160,12 @@ public class JobTests : IDisposable
 		Assert.True(saved.LoadImage(File.ReadAllBytes(photo)));
 		Assert.Equal(Frame(), saved.GetPixels());
 		Assert.Equal(Frame(), scene.webCam.previewImage.texture.GetPixels());
+		// Held any other way, the frame is saved as it is, not the last one.
+		Input.deviceOrientation = DeviceOrientation.Portrait;
+		scene.Command("SwitchCamera");
+		scene.Command("SaveImage");
+		saved.LoadImage(File.ReadAllBytes(photo));
+		Assert.Equal(Frame(), saved.GetPixels());
 	}
 
 	[Fact]

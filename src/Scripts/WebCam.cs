@@ -158,6 +158,7 @@ public class WebCam : MonoBehaviour
 			switch (myDeviceOrientation) 
 			{
 			case DeviceOrientation.LandscapeLeft :
+			default :
 				invert_tex1 = new Texture2D(tex.width, tex.height);
 				invert_tex1.SetPixels(tex.GetPixels());
 				invert_tex1.Apply();
