@@ -248,17 +248,17 @@ public class SharingManager : MonoBehaviour {
 	private void GobackToFacebookExecution()
 	{
 		GameObject go = GameObject.Find ("_FACEBOOK");
-		PlayMakerFSM PlayerX = null;
+		PlayMakerFSM sharingFsm = null;
 		if(go != null){
-			PlayMakerFSM[] _FSMs = go.GetComponents<PlayMakerFSM>();
-			foreach(PlayMakerFSM FSM in _FSMs){
-				if(FSM.FsmName.Equals("Facebook Sharing Manager")){
-					PlayerX = FSM;
+			PlayMakerFSM[] fsms = go.GetComponents<PlayMakerFSM>();
+			foreach(PlayMakerFSM fsm in fsms){
+				if(fsm.FsmName.Equals("Facebook Sharing Manager")){
+					sharingFsm = fsm;
 					break;
 				}
 			}
-			if(PlayerX != null){
-				PlayerX.SendEvent("START FB EXECUTION");
+			if(sharingFsm != null){
+				sharingFsm.SendEvent("START FB EXECUTION");
 			}
 		}
 	}
@@ -270,17 +270,17 @@ public class SharingManager : MonoBehaviour {
 	{
 		SetDebugText ("GobackToCotinueFacebook Started", true);
 		GameObject go = GameObject.Find ("_FACEBOOK");
-		PlayMakerFSM PlayerX = null;
+		PlayMakerFSM sharingFsm = null;
 		if(go != null){
-			PlayMakerFSM[] _FSMs = go.GetComponents<PlayMakerFSM>();
-			foreach(PlayMakerFSM FSM in _FSMs){
-				if(FSM.FsmName.Equals("Facebook Sharing Manager")){
-					PlayerX = FSM;
+			PlayMakerFSM[] fsms = go.GetComponents<PlayMakerFSM>();
+			foreach(PlayMakerFSM fsm in fsms){
+				if(fsm.FsmName.Equals("Facebook Sharing Manager")){
+					sharingFsm = fsm;
 					break;
 				}
 			}
-			if(PlayerX != null){
-				PlayerX.SendEvent("CONTINUE FSM");
+			if(sharingFsm != null){
+				sharingFsm.SendEvent("CONTINUE FSM");
 			}else{
 				SetDebugText("Sharing Fsm is null", true);
 			}
