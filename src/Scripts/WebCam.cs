@@ -12,7 +12,7 @@ public class WebCam : MonoBehaviour
 	public RawImage previewImage;
 	//Camera start/stop-text
 	public Text startStopText;
-	Texture2D invert_tex1;
+	Texture2D capturedTexture;
 	public DeviceOrientation myDeviceOrientation;
 	string username = "fUserName";
 	string pngExtention = ".png";
@@ -159,27 +159,27 @@ public class WebCam : MonoBehaviour
 			{
 			case DeviceOrientation.LandscapeLeft :
 			default :
-				invert_tex1 = new Texture2D(tex.width, tex.height);
-				invert_tex1.SetPixels(tex.GetPixels());
-				invert_tex1.Apply();
+				capturedTexture = new Texture2D(tex.width, tex.height);
+				capturedTexture.SetPixels(tex.GetPixels());
+				capturedTexture.Apply();
 				break;
 			case DeviceOrientation.LandscapeRight :
 				//If Landscape Right ( home Button towards Left) Make it Left. 
-				invert_tex1 = new Texture2D(tex.width, tex.height);
-				invert_tex1.SetPixels(tex.GetPixels());
-				invert_tex1.Apply();
+				capturedTexture = new Texture2D(tex.width, tex.height);
+				capturedTexture.SetPixels(tex.GetPixels());
+				capturedTexture.Apply();
 				
-				invert_tex1 = FlipTextureHorizontal(invert_tex1);
-				invert_tex1 = FlipTextureVertical(invert_tex1);
+				capturedTexture = FlipTextureHorizontal(capturedTexture);
+				capturedTexture = FlipTextureVertical(capturedTexture);
 				break;
 			}
 			
-			Texture2D copyTexture1 = new Texture2D(invert_tex1.width, invert_tex1.height, TextureFormat.ARGB32, false);
-			copyTexture1.SetPixels(invert_tex1.GetPixels());
-			copyTexture1.Apply();
+			Texture2D copyTexture = new Texture2D(capturedTexture.width, capturedTexture.height, TextureFormat.ARGB32, false);
+			copyTexture.SetPixels(capturedTexture.GetPixels());
+			copyTexture.Apply();
 			
 			FsmString fileName = FsmVariables.GlobalVariables.FindFsmString(username);
-			System.IO.File.WriteAllBytes(Application.persistentDataPath + "/"+fileName.Value+pngExtention, copyTexture1.EncodeToPNG());
+			System.IO.File.WriteAllBytes(Application.persistentDataPath + "/"+fileName.Value+pngExtention, copyTexture.EncodeToPNG());
 			byte [] imageBytes = System.IO.File.ReadAllBytes(Application.persistentDataPath + "/"+fileName.Value+pngExtention);
 			Texture2D originalImage = new Texture2D(tex.width, tex.height);
 			originalImage.LoadImage(imageBytes);
