@@ -100,12 +100,10 @@ public class SharingManager : MonoBehaviour {
 		try
 		{
 			FsmString fileName = FsmVariables.GlobalVariables.FindFsmString(username);
-			byte[] imgs = System.IO.File.ReadAllBytes(Application.persistentDataPath + "/"+fileName.Value+pngExtention);
-			Texture2D img = new Texture2D(300, 300);
-			img.LoadImage(imgs);
+			byte[] imageBytes = System.IO.File.ReadAllBytes(Application.persistentDataPath + "/"+fileName.Value+pngExtention);
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("caption", caption);
-			wwwForm.AddBinaryData("image", imgs, "temp.png");
+			wwwForm.AddBinaryData("image", imageBytes, "temp.png");
 			FB.API("me/photos", HttpMethod.POST, ShareCallBack, wwwForm);
 		}catch(System.Exception e){
 			SetDebugText(""+e, true);
