@@ -106,7 +106,7 @@ public class SharingManager : MonoBehaviour {
 			wwwForm.AddBinaryData("image", imageBytes, "temp.png");
 			FB.API("me/photos", HttpMethod.POST, ShareCallBack, wwwForm);
 		}catch(System.Exception e){
-			SetDebugText(""+e, true);
+			SetDebugText(e.ToString(), true);
 			Debug.Log("FB LOG :: error "+e);
 		}
 		SetDebugText (" Share Image Ended", true);
@@ -181,11 +181,11 @@ public class SharingManager : MonoBehaviour {
 			SetDebugText("Result is called", false);
 		} else if (result.Error != null) {
 			ShareSuccessful.Value = false;
-			SetDebugText("Error : "+result.Error.ToString(), false);
+			SetDebugText("Error : "+result.Error, false);
 		}else{
 			ShareSuccessful.Value = true;
 		}
-		SetDebugText(""+ "bIsFacebookShareSuccessful = "+ShareSuccessful, false);
+		SetDebugText("bIsFacebookShareSuccessful = "+ShareSuccessful, false);
 		if (result.Error != null) {
 			SetDebugText(result.Error, false);
 		} else {
