@@ -1,4 +1,4 @@
-// The jobs of SharingManager and WebCam, through the scene that the example builds.
+// What SharingManager and WebCam do, through the scene that the example builds.
 // The stand-ins keep global state, so the tests run one at a time.
 using System;
 using System.IO;
@@ -9,13 +9,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests : IDisposable
+public class SceneTests : IDisposable
 {
 	readonly StringWriter log = new StringWriter();
 	readonly Scene scene;
 	readonly string photo;
 
-	public JobTests()
+	public SceneTests()
 	{
 		Console.SetOut(log);
 		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
